@@ -209,7 +209,7 @@ public class AdManager : MonoBehaviour, StartAppWrapper.AdEventListener
 	
 	
 	/// <summary>
-	/// A failed load drops the ad object, so the next preload builds a fresh one.
+	/// A failed load drops the ad object, so the next ShowInterstitialAd requests a fresh one.
 	/// </summary>
 	void OnAdMobInterstitialFailed (object sender, AdFailedToLoadEventArgs args)
 	{
@@ -355,6 +355,10 @@ public class AdManager : MonoBehaviour, StartAppWrapper.AdEventListener
     		return true;
     	}
     	
+    	if (AdMob_InterstitialView == null && !string.IsNullOrEmpty(AdMobInterstitialId))
+    	{
+    		AdMobPreloadInterstitial();
+    	}
     	if (AdMobInterstitialLoaded )
     	{    		
     		AdMobShowInterstitial();

@@ -65,16 +65,16 @@ public class Game : MonoBehaviour {
 	GameTime += Time.deltaTime;
 	float timeElapsed = Time.time - lastShootTime;
 	// Over 0.1 s after a shot the clip slides from the next ball's old spot to the cannon; at 0.05
-	// s it is halfway.
+	// s it is halfway. Once the last ball is fired the empty clip stays where it is.
 	float t = timeElapsed / 0.1f;
 	
-	if (t < 1.0f && lastShootTime > 0)
+	if (APlayerSatellites.Count > 0 && t < 1.0f && lastShootTime > 0)
 	{
 		var v0 = lastShootPlayerBallPosition;
 		var v2 = CannonPosition.position;		
 		var v = v2 * t + v0 * (1f-t);
 		Clip.transform.Translate (v - APlayerSatellite.transform.position);
-	}else
+	}else if (APlayerSatellites.Count > 0)
 	{
 	Clip.transform.Translate (CannonPosition.position - APlayerSatellite.transform.position);
 	}
